@@ -135,11 +135,11 @@ namespace LnrHttpVideoAuthen
 
     private bool IsIPAddress(string lnvaddress)
     {
-        //returns true if lnvaddress is a valid IP Address
+        //returns true if lnvaddress is a valid IPv4 Address (PrimaryIP holds only IPv4)
         try
         {
             IPAddress realIP = IPAddress.Parse(lnvaddress);
-            return true;
+            return realIP.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork;
         }
         catch (FormatException)
         {

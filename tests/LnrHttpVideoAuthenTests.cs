@@ -19,6 +19,7 @@ public class LnrHttpVideoAuthenTests
     [InlineData("localhost:5080", "10.0.0.255", 1, "lobbyadmin", "lobbypass")]
     [InlineData("localhost:5443", "bob's-nvr", 0, "garageadmin", "garage'pass")]
     [InlineData("localhost:5080", "no-such-nvr", 1, "", "")]
+    [InlineData("localhost:5080", "a00:ff::", 1, "", "")]
     [InlineData("localhost:5080", "192.168.0.2", 1, "gateadmin", "")]
     public void AuthenticateReadsTheControllersCredentials(string hostname, string lnvr, int useHttp, string username, string password)
     {
