@@ -31,7 +31,7 @@ namespace LnrHttpVideoAuthen
             try
             {
                 bool isIpAddress;
-                string propertyName;
+                string lpathQuery;
                 string readbackPassword = "";
 
                 pUsername = "";
@@ -45,11 +45,11 @@ namespace LnrHttpVideoAuthen
                     //It is an IP which means we have to change the query to account for this.
                     int primaryIP = 0;
                     primaryIP = PrimaryIPConvertertoInt(lnvrAddress);
-                    propertyName = "SELECT proxy Name, Username, Password FROM Lnl.OG.ObjectModel.Hardware.Video.VideoController where PrimaryIP = " + primaryIP;
+                    lpathQuery = "SELECT proxy Name, Username, Password FROM Lnl.OG.ObjectModel.Hardware.Video.VideoController where PrimaryIP = " + primaryIP;
                 }
                 else
                 {
-                    propertyName = "SELECT proxy Name, Username, Password FROM Lnl.OG.ObjectModel.Hardware.Video.VideoController where ComputerName = '" + lnvrAddress.Replace("'", "''") + "'";
+                    lpathQuery = "SELECT proxy Name, Username, Password FROM Lnl.OG.ObjectModel.Hardware.Video.VideoController where ComputerName = '" + lnvrAddress.Replace("'", "''") + "'";
                 }
 
                 bool useHttp = true;
@@ -66,7 +66,7 @@ namespace LnrHttpVideoAuthen
                     ElrevexWebService.LnlSOAPHeader lnlSoapHdr = new ElrevexWebService.LnlSOAPHeader();
                     lnl.LnlSOAPHeaderValue = lnlSoapHdr;
                     lnlSoapHdr.TokenId = tokenId;
-                    resultXML = lnl.ExecuteLPathQuery(propertyName, -1, -1, false, false, false, false);
+                    resultXML = lnl.ExecuteLPathQuery(lpathQuery, -1, -1, false, false, false, false);
                 }
                 else
                 {
@@ -79,7 +79,7 @@ namespace LnrHttpVideoAuthen
                     ElrevexWebServiceHttps.LnlSOAPHeader lnlSoapHdr = new ElrevexWebServiceHttps.LnlSOAPHeader();
                     lnl.LnlSOAPHeaderValue = lnlSoapHdr;
                     lnlSoapHdr.TokenId = tokenId;
-                    resultXML = lnl.ExecuteLPathQuery(propertyName, -1, -1, false, false, false, false);
+                    resultXML = lnl.ExecuteLPathQuery(lpathQuery, -1, -1, false, false, false, false);
                 }
 
                 if (resultXML != null)
