@@ -71,7 +71,7 @@ namespace LnrHttpVideoAuthen
                 else
                 {
                     ServicePointManager.ServerCertificateValidationCallback =
-                           delegate (object sender1, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+                           delegate (object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
                            { return sslPolicyErrors == SslPolicyErrors.None; };
                     string baseUrl = "https://" + hostname + "/Lnl.OG.WebService/LnlWebService.asmx";
                     ElrevexWebServiceHttps.Elrevex lnl = new ElrevexWebServiceHttps.Elrevex { Url = baseUrl, Credentials = CredentialCache.DefaultCredentials };
