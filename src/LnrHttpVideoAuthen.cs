@@ -124,10 +124,10 @@ namespace LnrHttpVideoAuthen
     {
         var ipBytes = IPAddress.Parse(strIPAddr).GetAddressBytes();
         //example: 167772415 = "10.0.0.255"
-        int IP1 = int.Parse(ipBytes[0].ToString()) << 24;
-        int IP2 = int.Parse(ipBytes[1].ToString()) << 16;
-        int IP3 = int.Parse(ipBytes[2].ToString()) << 8;
-        int IP4 = int.Parse(ipBytes[3].ToString());
+        int IP1 = ipBytes[0] << 24;
+        int IP2 = ipBytes[1] << 16;
+        int IP3 = ipBytes[2] << 8;
+        int IP4 = ipBytes[3];
 
         return (IP1 | IP2 | IP3 | IP4);
     }
